@@ -28,12 +28,12 @@ typedef struct {
 
 /* Builds the path of the product's file with the given ending. */
 static void product_path(GUID id, const char *ending, char *path, size_t size) {
-    const char *home = getenv("HOME");
-    snprintf(path, size, "%s/.pglicman", home ? home : ".");
+    const char *home = getenv("HOME") ? getenv("HOME") : ".";
+    snprintf(path, size, "%s/.pglicman", home);
     mkdir(path, 0700);
     snprintf(path, size,
         "%s/.pglicman/%08x-%04x-%04x-%02x%02x-%02x%02x%02x%02x%02x%02x%s",
-        home ? home : ".", id.data1, id.data2, id.data3,
+        home, id.data1, id.data2, id.data3,
         id.data4[0], id.data4[1], id.data4[2], id.data4[3],
         id.data4[4], id.data4[5], id.data4[6], id.data4[7], ending);
 }
