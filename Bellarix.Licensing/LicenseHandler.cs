@@ -198,8 +198,6 @@ namespace Bellarix.Licensing {
         /// <returns>Returns the loaded license if the license existed;
         /// otherwise, returns a null.</returns> 
         private LicenseData LoadLicense() {
-            LicenseData licenseToLoad = null;
-
             byte[] licenseBuffer = new byte[4096];
             int licenseSize = 0;
 
@@ -234,7 +232,7 @@ namespace Bellarix.Licensing {
                 // the stored key must still pass verification
                 if (softwareKey == null || !VerifyActivationCode(softwareKey)) {
                     sr.Dispose();
-                    return licenseToLoad;
+                    return null;
                 }
 
                 LicenseData newLicense = new LicenseData() {
@@ -246,7 +244,7 @@ namespace Bellarix.Licensing {
                 return newLicense;
             }
 
-            return licenseToLoad;
+            return null;
         }
 
         /// <summary>
