@@ -80,7 +80,7 @@ namespace Bellarix.Licensing {
             ref SYSTEMTIME filetime);
 
         /// <summary>
-        /// Initializes a new instance of the LicensHandler class.
+        /// Initializes a new instance of the LicenseHandler class.
         /// </summary>
         ///
         /// <param name="productID">Product ID for which to initialize the
