@@ -20,7 +20,7 @@ namespace SampleApp
             this.productNumberTextBox = new System.Windows.Forms.TextBox();
             this.licensedToTextBox = new System.Windows.Forms.TextBox();
             this.productNumberLabel = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.licensedToLabel = new System.Windows.Forms.Label();
             this.limitedFunctionButton = new System.Windows.Forms.Button();
             this.activateButton = new System.Windows.Forms.Button();
             this.unlicensedPanel = new System.Windows.Forms.Panel();
@@ -47,7 +47,7 @@ namespace SampleApp
             this.licensedPanel.Controls.Add(this.productNumberTextBox);
             this.licensedPanel.Controls.Add(this.licensedToTextBox);
             this.licensedPanel.Controls.Add(this.productNumberLabel);
-            this.licensedPanel.Controls.Add(this.label1);
+            this.licensedPanel.Controls.Add(this.licensedToLabel);
             this.licensedPanel.Location = new System.Drawing.Point(0, 0);
             this.licensedPanel.Name = "licensedPanel";
             this.licensedPanel.Size = new System.Drawing.Size(366, 117);
@@ -80,14 +80,14 @@ namespace SampleApp
             this.productNumberLabel.TabIndex = 2;
             this.productNumberLabel.Text = "Product Number:";
             // 
-            // label1
+            // licensedToLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(12, 9);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(133, 13);
-            this.label1.TabIndex = 0;
-            this.label1.Text = "This product is licensed to:";
+            this.licensedToLabel.AutoSize = true;
+            this.licensedToLabel.Location = new System.Drawing.Point(12, 9);
+            this.licensedToLabel.Name = "licensedToLabel";
+            this.licensedToLabel.Size = new System.Drawing.Size(133, 13);
+            this.licensedToLabel.TabIndex = 0;
+            this.licensedToLabel.Text = "This product is licensed to:";
             // 
             // limitedFunctionButton
             // 
@@ -141,7 +141,7 @@ namespace SampleApp
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "Form1";
+            this.Name = "MainForm";
             this.Text = "Sample application";
             this.licensedPanel.ResumeLayout(false);
             this.licensedPanel.PerformLayout();
@@ -155,7 +155,7 @@ namespace SampleApp
         private System.Windows.Forms.TextBox productNumberTextBox;
         private System.Windows.Forms.TextBox licensedToTextBox;
         private System.Windows.Forms.Label productNumberLabel;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label licensedToLabel;
         private System.Windows.Forms.Button limitedFunctionButton;
         private System.Windows.Forms.Button activateButton;
         private System.Windows.Forms.Panel unlicensedPanel;
