@@ -68,7 +68,7 @@ namespace Bellarix.Licensing {
         [DllImport("PGLicMan.dll", CharSet = CharSet.Ansi,
             EntryPoint = "?GetInstallationTime@@YAHU_GUID@@PAU_SYSTEMTIME@@@Z")]
         private static extern bool GetInstallationTime(Guid productID,
-            ref SYSTEMTIME filetime);
+            ref SYSTEMTIME systemTime);
 
         [DllImport("PGLicMan64.dll", CharSet = CharSet.Ansi,
             EntryPoint = "?DeleteCurrentLicense@@YAXU_GUID@@@Z")]
@@ -77,7 +77,7 @@ namespace Bellarix.Licensing {
         [DllImport("PGLicMan64.dll", CharSet = CharSet.Ansi,
             EntryPoint = "?GetInstallationTime@@YAHU_GUID@@PEAU_SYSTEMTIME@@@Z")]
         private static extern bool GetInstallationTime64(Guid productID,
-            ref SYSTEMTIME filetime);
+            ref SYSTEMTIME systemTime);
 
         /// <summary>
         /// Initializes a new instance of the LicenseHandler class.
